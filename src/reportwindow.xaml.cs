@@ -62,10 +62,17 @@ namespace BrateMex
                 // Totales
                 hoja.Cell(fila, 6).Value = "TOTALES:"; hoja.Cell(fila, 6).Style.Font.Bold = true;
                 // The sum range always ends on the last data row, which is fila-1 after the loop.
-                // With no products, fila is 5 and the formula becomes SUM(G5:G4), which the
-                // spreadsheet reads as the single cell G4 holding the header text.
-                hoja.Cell(fila, 7).FormulaA1 = $"SUM(G5:G{fila-1})"; 
-                hoja.Cell(fila, 8).FormulaA1 = $"SUM(H5:H{fila-1})";
+                // With no products there is no data row, so both totals are written as 0.
+                if (datos.Count == 0)
+                {
+                    hoja.Cell(fila, 7).Value = 0;
+                    hoja.Cell(fila, 8).Value = 0;
+                }
+                else
+                {
+                    hoja.Cell(fila, 7).FormulaA1 = $"SUM(G5:G{fila-1})"; 
+                    hoja.Cell(fila, 8).FormulaA1 = $"SUM(H5:H{fila-1})";
+                }
                 hoja.Range(fila, 7, fila, 8).Style.Font.Bold = true;
                 hoja.Range(fila, 7, fila, 8).Style.NumberFormat.Format = "$ #,##0.00";
 
