@@ -176,7 +176,9 @@ namespace BrateMex
                                        .ToHashSet();
 
                 // 2. Detectar si hay duplicados en el archivo que se está subiendo
-                bool hayDuplicados = nuevosProductos.Any(p => !string.IsNullOrWhiteSpace(p.SKU) && skusExistentes.Contains(p.SKU));
+                // A SKU repeated in the file counts too: its second row matches the first one's insert.
+                bool hayDuplicados = nuevosProductos.Any(p => !string.IsNullOrWhiteSpace(p.SKU) && skusExistentes.Contains(p.SKU))
+                                     || nuevosProductos.GroupBy(p => p.SKU).Any(g => g.Count() > 1);
                 // Meaningful only when hayDuplicados is true. Otherwise no existing SKU is ever
                 // matched.
                 bool sumarStock = false;
@@ -371,6 +373,8 @@ namespace BrateMex
             // The whole file is loaded into memory. The header line is always skipped, even if it
             // holds data.
             string[] lineas = File.ReadAllLines(ruta);
+            // The header decides the separator, so a decimal comma in a ';' file stays in its column.
+            char separador = lineas.Length > 0 && lineas[0].Contains(';') ? ';' : ',';
 
             // Saltamos la primera línea (encabezados) con Skip(1)
             foreach (var linea in lineas.Skip(1))
@@ -379,7 +383,7 @@ namespace BrateMex
 
                 // CSV usa comas normales, no conversiones de Excel
                 // Soportamos punto y coma (;) o coma (,)
-                var columnas = linea.Split(new[] { ';', ',' });
+                var columnas = linea.Split(separador);
                 int cantidadColumnas = columnas.Length;
 
                 try
@@ -392,13 +396,14 @@ namespace BrateMex
                         p.SKU = columnas[0].Trim();
                         p.Nombre = columnas[1].Trim();
                         p.Categoria = columnas[2].Trim();
-                        p.PrecioVenta = ParseDecimalFlexible(columnas[3]);
+                        // A comma can only reach here from a ';' file, where it is the decimal mark.
+                        p.PrecioVenta = ParseDecimalFlexible(columnas[3].Replace(',', '.'));
                         // Unparseable numbers become 0 instead of rejecting the row.
                         p.Stock = ParseIntFlexible(columnas[4]);
 
                         if (cantidadColumnas >= 6)
                         {
-                            p.CostoUnitario = ParseDecimalFlexible(columnas[5]);
+                            p.CostoUnitario = ParseDecimalFlexible(columnas[5].Replace(',', '.'));
                         }
 
                         if (cantidadColumnas >= 7)
@@ -562,6 +567,10 @@ namespace BrateMex
                     try
                     {
                         GuardarEdicionInteligente(productoEditado);
+                    }
+                    catch (Exception ex)
+                    {
+                        MessageBox.Show("Error al guardar la edición: " + ex.Message, "Error", MessageBoxButton.OK, MessageBoxImage.Error);
                     }
                     finally
                     {
