@@ -15,11 +15,11 @@ namespace BrateMex
         public int Id { get; set; }
 
         // Datos de Inventario
-        [Indexed] // Buscar por SKU será muy rápido
-        public string SKU { get; set; }
         /// <summary>
         /// The index speeds up SKU lookups but does not enforce uniqueness.
         /// </summary>
+        [Indexed] // Buscar por SKU será muy rápido
+        public string SKU { get; set; }
         public string Nombre { get; set; }
         public string Categoria { get; set; } // General, Limpieza, Bebidas...
         public string Ubicacion { get; set; } // Pasillo 1, Estante B...
