@@ -136,18 +136,18 @@ namespace BrateMex
                 rngEncabezado.Style.Font.FontColor = XLColor.White;
 
                 int fila = 5;
-                foreach (var p in datos)
+                foreach (var m in datos)
                 {
-                    hoja.Cell(fila, 1).Value = p.Fecha;
-                    hoja.Cell(fila, 2).Value = p.Tipo;
-                    hoja.Cell(fila, 3).Value = p.SKU;
-                    hoja.Cell(fila, 4).Value = p.ProductoNombre;
-                    hoja.Cell(fila, 5).Value = p.Cantidad;
-                    hoja.Cell(fila, 6).Value = p.Motivo;
+                    hoja.Cell(fila, 1).Value = m.Fecha;
+                    hoja.Cell(fila, 2).Value = m.Tipo;
+                    hoja.Cell(fila, 3).Value = m.SKU;
+                    hoja.Cell(fila, 4).Value = m.ProductoNombre;
+                    hoja.Cell(fila, 5).Value = m.Cantidad;
+                    hoja.Cell(fila, 6).Value = m.Motivo;
 
                     // Colores según tipo
-                    if (p.Tipo == "ENTRADA") hoja.Cell(fila, 2).Style.Font.FontColor = XLColor.Green;
-                    if (p.Tipo == "SALIDA") hoja.Cell(fila, 2).Style.Font.FontColor = XLColor.Red;
+                    if (m.Tipo == "ENTRADA") hoja.Cell(fila, 2).Style.Font.FontColor = XLColor.Green;
+                    if (m.Tipo == "SALIDA") hoja.Cell(fila, 2).Style.Font.FontColor = XLColor.Red;
                     
                     fila++;
                 }
