@@ -640,13 +640,11 @@ namespace BrateMex
                 return val;
 
             // Intento 3: Reemplazar puntos por comas y usar la cultura local
-            string procesado1 = input.Replace(".", ",");
-            if (decimal.TryParse(procesado1, NumberStyles.Any, CultureInfo.CurrentCulture, out val))
+            if (decimal.TryParse(input.Replace(".", ","), NumberStyles.Any, CultureInfo.CurrentCulture, out val))
                 return val;
 
             // Intento 4: Forzar mapeo inglés (Coma = Miles, Punto = Decimal)
-            string procesado2 = input.Replace(",", ".");
-            if (decimal.TryParse(procesado2, NumberStyles.Any, CultureInfo.InvariantCulture, out val))
+            if (decimal.TryParse(input.Replace(",", "."), NumberStyles.Any, CultureInfo.InvariantCulture, out val))
                 return val;
 
             // Text that no attempt can read becomes 0 rather than an error.
